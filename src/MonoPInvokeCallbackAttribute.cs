@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+
+public sealed class MonoPInvokeCallbackAttribute : Attribute
+{
+
+    public MonoPInvokeCallbackAttribute(Type type) { }
+}
