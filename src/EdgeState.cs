@@ -1,0 +1,9 @@
+namespace Path_Away
+{
+    public enum EdgeState
+    {
+        Normal,
+        Marked,
+        Closed
+    }
+}

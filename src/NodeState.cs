@@ -1,0 +1,10 @@
+namespace Path_Away
+{
+    public enum NodeState
+    {
+        Normal,
+        Start,
+        Exit,
+        Marked
+    }
+}
