@@ -208,8 +208,7 @@ public class TaskRenderer : MonoBehaviour
         GameObject child = new GameObject(name);
         child.transform.parent = transform;
         LineRenderer line = child.AddComponent<LineRenderer>();
-        line.startColor = color;
-        line.endColor = color;
+        SetColor(line, color);
         return line;
     }
 

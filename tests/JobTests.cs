@@ -153,13 +153,14 @@ public class JobTests
     // Solves levels until the count reaches last; the counts at which an interstitial showed.
     private List<int> InterstitialsUpTo(GameController gm, int last)
     {
+        int Shown() => output.ToString().Split('\n').Count(l => l == "InterstitialAd shown");
         List<int> shownAt = new List<int>();
         while (gm.counter < last)
         {
-            int before = output.ToString().Split('\n').Count(l => l == "InterstitialAd shown");
+            int before = Shown();
             gm.getCurrentLvl().SetSolved();
             Play(gm, "", "tap");
-            if (output.ToString().Split('\n').Count(l => l == "InterstitialAd shown") > before)
+            if (Shown() > before)
             {
                 shownAt.Add(gm.counter);
             }
