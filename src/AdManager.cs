@@ -116,6 +116,10 @@ public class AdManager : MonoBehaviour
             if (interstitial.IsLoaded())
             {
                 interstitial.Show();
+
+                // A shown interstitial can't load again, so a new one takes its place.
+                interstitial = new InterstitialAd(InterstitialID);
+                interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoadInter;
             }
 
             // Random.Range with ints excludes the upper bound, so from level 10 the next ad falls

@@ -241,9 +241,6 @@ public class GameController : MonoBehaviour
     public void ClosePanel()
     {
         StartCoroutine(FlushPanel());
-        panel.GetComponent<RectTransform>().localScale = new Vector3(panelScaleX, panelScaleY, 0);
-        actualScaleX = panelScaleX;
-        actualScaleY = panelScaleY;
 
         singleArr[counter].GetComponent<TaskRenderer>().Playable = true;
         repeat.GetComponent<Button>().interactable = true;
@@ -261,6 +258,9 @@ public class GameController : MonoBehaviour
             panel.GetComponent<RectTransform>().localScale = new Vector3(actualScaleX, actualScaleY, 0);
             yield return new WaitForSeconds(0.005f);
         }
+        panel.GetComponent<RectTransform>().localScale = new Vector3(panelScaleX, panelScaleY, 0);
+        actualScaleX = panelScaleX;
+        actualScaleY = panelScaleY;
         panel.gameObject.SetActive(false);
         
     }

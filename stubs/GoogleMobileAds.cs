@@ -102,15 +102,27 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    // An interstitial is used once: after it is shown it loads no more.
     public class InterstitialAd : StandInAd
     {
+        private bool shown;
+
         public InterstitialAd(string adUnitId)
         {
         }
 
         public void LoadAd(AdRequest request)
         {
-            Load();
+            if (!shown)
+            {
+                Load();
+            }
+        }
+
+        public override void Show()
+        {
+            base.Show();
+            shown = true;
         }
     }
 
