@@ -35,7 +35,7 @@ public class Node
         return true;
     }
 
-    public Edge FindNode(Node otherNode)
+    public Edge FindEdge(Node otherNode)
     {
         return edges.Find(n => n.Nodes.Contains(otherNode));
     }

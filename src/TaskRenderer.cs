@@ -149,7 +149,7 @@ public class TaskRenderer : MonoBehaviour
 
         Node next = task.Nodes[id];
         // Nodes that a step reaches across a row's end share no edge with the head.
-        Edge edge = head.FindNode(next);
+        Edge edge = head.FindEdge(next);
         if (edge == null || edge.State == EdgeState.Closed)
         {
             return;

@@ -18,7 +18,7 @@ public class RulesTests
 
     private List<Edge> Edges(params int[] ids)
     {
-        return ids.Skip(1).Select((id, i) => task.Nodes[ids[i]].FindNode(task.Nodes[id])).ToList();
+        return ids.Skip(1).Select((id, i) => task.Nodes[ids[i]].FindEdge(task.Nodes[id])).ToList();
     }
 
     private bool Satisfied(int[] line, int[] touchSpotIDs, int[] touchSpotCount, int[] typeAs, int[] typeBs)
@@ -35,7 +35,7 @@ public class RulesTests
     public void MarkedNodesAndEdgesMustLieOnTheLine()
     {
         task.Nodes[4].SetState(NodeState.Marked);
-        task.Nodes[1].FindNode(task.Nodes[2]).SetState(EdgeState.Marked);
+        task.Nodes[1].FindEdge(task.Nodes[2]).SetState(EdgeState.Marked);
 
         Assert.False(Satisfied(Over, None, None, None, None));
         Assert.Equal(new[] { task.Nodes[4] }, task.missingNodes);
@@ -62,7 +62,7 @@ public class RulesTests
         Assert.Equal(new[] { 0, 1, 2, 3 }, Assert.Single(task.wrongAreas).OrderBy(id => id));
 
         // A border spot whose border edge is closed belongs to no area.
-        task.Nodes[0].FindNode(task.Nodes[3]).SetState(EdgeState.Closed);
+        task.Nodes[0].FindEdge(task.Nodes[3]).SetState(EdgeState.Closed);
         Assert.True(Satisfied(Around, None, None, new[] { 0 }, new[] { 2 }));
     }
 
