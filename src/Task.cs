@@ -197,7 +197,7 @@ public class Task
         if (root.ID % Width != Width-1)
         {
             var rightSpot = Spots[root.ID + 1];
-            if (!solutionEdges.Contains(root.RightEdge) && allSpots.Contains(Spots[root.ID + 1]))
+            if (!solutionEdges.Contains(root.RightEdge) && allSpots.Contains(rightSpot))
             {
                 FindAllSpots(allSpots, oneArea, rightSpot);
             }
