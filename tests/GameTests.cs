@@ -10,12 +10,12 @@ using Xunit;
 // The engine stand-in and PlayerPrefs are one per process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of JOBS.md, through the example's scene, the stand-in's frames and its input.
-public class JobTests
+// The game played through the example's scene, the stand-in's frames and its input.
+public class GameTests
 {
     private readonly StringWriter output = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         PlayerPrefs.DeleteAll();
         StandInAd.Reset();
@@ -56,7 +56,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job1_NewPlayerStartsAtLevelOneAndAReturningOneResumes()
+    public void NewPlayerStartsAtLevelOneAndAReturningOneResumes()
     {
         GameController gm = Begin();
         Assert.Equal("LEVEL 1 | path: 6 | shown: Swipe", Program.Status(gm));
@@ -67,7 +67,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_SwipesDrawRetractAndAreBlocked()
+    public void SwipesDrawRetractAndAreBlocked()
     {
         GameController gm = Begin(1);
         Assert.Equal(1f, gm.startCircle.GetComponent<CircleRenderer>().actualWidth);
@@ -82,7 +82,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job3_TheRulesDecideAtTheExit()
+    public void TheRulesDecideAtTheExit()
     {
         GameController gm = Begin();
         Play(gm, "up", "up", "right", "right");
@@ -98,7 +98,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job4_ATapOnTheTabContinues()
+    public void ATapOnTheTabContinues()
     {
         GameController gm = Begin();
         gm.getCurrentLvl().SetSolved();
@@ -116,7 +116,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5_RepeatTakesTheLineBack()
+    public void RepeatTakesTheLineBack()
     {
         GameController gm = Begin();
         Play(gm, "up", "up");
@@ -124,7 +124,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job6_TheMenuStopsPlayUntilItCloses()
+    public void TheMenuStopsPlayUntilItCloses()
     {
         GameController gm = Begin();
         Play(gm, "up");
@@ -137,7 +137,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_ARewardedVideoSkipsTheLevel()
+    public void ARewardedVideoSkipsTheLevel()
     {
         GameController gm = Begin(1);
         Assert.Equal("LEVEL 2 | path: 0 1 2 3 6 | shown:", Play(gm, "up", "up", "right", "right", "skip"));
@@ -169,7 +169,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_InterstitialsShowAtThePickedCounts()
+    public void InterstitialsShowAtThePickedCounts()
     {
         Action<TaskRenderer>[] levels = Enumerable.Repeat(Program.ExampleLevels[0], 16).ToArray();
         List<int> shownAt = InterstitialsUpTo(Begin(-1, levels), 14);
@@ -185,7 +185,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_TheBannerLoadsOnceAndGoesAtTheEnd()
+    public void TheBannerLoadsOnceAndGoesAtTheEnd()
     {
         StandInAd.FailLoads = true;
         Begin();
@@ -200,7 +200,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_TheStorePageAndPrivacyPolicyOpen()
+    public void TheStorePageAndPrivacyPolicyOpen()
     {
         Play(Begin(), "menu", "store", "privacy");
         string[] opened = output.ToString().Split('\n').Where(l => l.StartsWith("Opening ")).ToArray();
@@ -210,7 +210,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_TheGameEndsAtTheCount250()
+    public void TheGameEndsAtTheCount250()
     {
         GameController gm = Begin(249, Enumerable.Repeat(Program.ExampleLevels[0], 250).ToArray());
         Assert.Equal("LEVEL 250 | path: | shown: ThanksText", Play(gm, "up", "up", "right", "right", "tap"));
